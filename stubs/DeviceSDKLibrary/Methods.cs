@@ -117,7 +117,7 @@ namespace DeviceSDKLibrary.Series8000
             return lastHandle;
         }
 
-        private static int Apply(Device device, string ip, string mask, string gateway, string dns1, string dns2)
+        private static int Apply(Device device, string ip, string mask, string gateway, string dns1, string dns2, string action = "changed")
         {
             if (device == null || !IsIPv4(ip) || !IsIPv4(mask) || !IsIPv4(gateway))
             {
@@ -128,7 +128,7 @@ namespace DeviceSDKLibrary.Series8000
             device.Gateway = gateway;
             device.Dns1 = dns1;
             device.Dns2 = dns2;
-            Report("changed", device);
+            Report(action, device);
             return 0;
         }
 
@@ -139,13 +139,7 @@ namespace DeviceSDKLibrary.Series8000
                 return Failed;
             }
             Device factory = FactorySettings[Devices.IndexOf(device)];
-            device.IP = factory.IP;
-            device.Mask = factory.Mask;
-            device.Gateway = factory.Gateway;
-            device.Dns1 = factory.Dns1;
-            device.Dns2 = factory.Dns2;
-            Report("reset", device);
-            return 0;
+            return Apply(device, factory.IP, factory.Mask, factory.Gateway, factory.Dns1, factory.Dns2, "reset");
         }
 
         private static bool IsIPv4(string text)
