@@ -103,9 +103,11 @@ namespace NetworkDeviceLibrary
 
             uint hLoginHandle = 0;
             stDeviceInfoEx.nDeviceType = DeviceType;
-            // The login result is not checked. If login fails, hLoginHandle stays 0 and the open
-            // and reset calls still run with that handle.
-            Methods.SDK_Login(ref hLoginHandle, ref stDeviceInfoEx, 5000);
+            // A failed login leaves no handle to open and reset with.
+            if (Methods.SDK_Login(ref hLoginHandle, ref stDeviceInfoEx, 5000) != 0)
+            {
+                return false;
+            }
 
 
             int hDeviceControllerHandle = 0;

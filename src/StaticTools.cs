@@ -82,7 +82,7 @@ namespace NetworkDeviceLibrary
             bool ipIsChanged = false;
             try
             {
-                Ping pingSender = new Ping();
+                using Ping pingSender = new Ping();
                 ipIsChanged = (pingSender.Send(newIpAdress).Status == IPStatus.Success);
             }
             catch (PingException pe)
@@ -164,11 +164,11 @@ namespace NetworkDeviceLibrary
                 RedirectStandardOutput = true,
                 CreateNoWindow = true
             };
-            Process process = new Process { StartInfo = pStartInfo };
+            using Process process = new Process { StartInfo = pStartInfo };
             process.Start();
             string resultOfProcess = process.StandardOutput.ReadToEnd();
             string[] resultMas = resultOfProcess.Split('-');
-            if (resultMas.Length >= 8)
+            if (resultMas.Length >= 9)
             {
                 // The MAC is taken from hyphen-split pieces 3 to 8, so exactly three hyphens must
                 // come before it: the first octet is the last two characters of piece 3 and the
