@@ -28,7 +28,7 @@ namespace NetworkDeviceLibrary
             // later logs in on DevicePort.
             DevicePort = devicePort;
             NmsDeviceType = nmsDeviceType;
-            SeriesType = 2;
+            SeriesType = (int)Enums.SeriesType.Series8000;
         }
 
         /// <summary>
