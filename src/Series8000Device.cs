@@ -80,14 +80,11 @@ namespace NetworkDeviceLibrary
 
             // The SDK call blocks, so it runs on the thread pool. Any nonzero SDK status is folded
             // into the single code 22, and the caller never sees the SDK's own error value.
-            var result = await Task.Run(() =>
+            return await Task.Run(() =>
             {
                 return Methods.CMS_DeviceModifyer_SetHostNetwork(ref stInetAddr, ref objST_HostNetworkParam,
                     addressChangeArgs.Login, addressChangeArgs.Password, DeviceId) == 0 ? 0 : 22;
             });
-
-
-            return result;
         }
 
         public virtual async Task<Boolean> ResetToDefault()
@@ -129,7 +126,7 @@ namespace NetworkDeviceLibrary
 
             Console.WriteLine(result);
             // Only SDK status 0 counts as a successful reset.
-            return result == 0 ? true : false;
+            return result == 0;
         }
     }
 }

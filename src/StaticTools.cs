@@ -132,8 +132,7 @@ namespace NetworkDeviceLibrary
                     try
                     {
                         u = new UdpClient(myep);
-                        IPEndPoint iep = new IPEndPoint(IPAddress.Parse(Address), udpPort);
-                        u.Send(msg, msg.Length, iep);
+                        u.Send(msg, msg.Length, ep);
                     }
                     catch (Exception ee)
                     {
@@ -222,7 +221,7 @@ namespace NetworkDeviceLibrary
             byte[] buf = new byte[len];
             for (int i = 0; i < text.Length; i += 2)
             {
-                buf[i > 0 ? i / 2 : 0] = (byte)(HexToInt(text[i]) << 4 | HexToInt(text[i + 1]) & 0xF);
+                buf[i / 2] = (byte)(HexToInt(text[i]) << 4 | HexToInt(text[i + 1]) & 0xF);
             }
             return buf;
         }
