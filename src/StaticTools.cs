@@ -150,7 +150,7 @@ namespace NetworkDeviceLibrary
         /// </summary>
         internal static string GetMacAddress(string ipAddress)
         {
-            string macAddresses = string.Empty;
+            string macAddress = string.Empty;
             if (!IPAddress.TryParse(ipAddress, out IPAddress parsedAddress))
             {
                 return "not found";
@@ -166,20 +166,20 @@ namespace NetworkDeviceLibrary
             using Process process = new Process { StartInfo = pStartInfo };
             process.Start();
             string resultOfProcess = process.StandardOutput.ReadToEnd();
-            string[] resultMas = resultOfProcess.Split('-');
-            if (resultMas.Length >= 9)
+            string[] resultParts = resultOfProcess.Split('-');
+            if (resultParts.Length >= 9)
             {
                 // The MAC is taken from hyphen-split pieces 3 to 8, so exactly three hyphens must
                 // come before it: the first octet is the last two characters of piece 3 and the
                 // last octet is the first two of piece 8.
-                macAddresses = $"{resultMas[3].Substring(Math.Max(0, resultMas[3].Length - 2))}-{resultMas[4]}-{resultMas[5]}-{resultMas[6]}-{resultMas[7]}-{resultMas[8].Substring(0, 2)}";
+                macAddress = $"{resultParts[3].Substring(Math.Max(0, resultParts[3].Length - 2))}-{resultParts[4]}-{resultParts[5]}-{resultParts[6]}-{resultParts[7]}-{resultParts[8].Substring(0, 2)}";
             }
             else
             {
-                macAddresses = "not found";
+                macAddress = "not found";
             }
 
-            return macAddresses;
+            return macAddress;
         }
 
         /// <summary>
